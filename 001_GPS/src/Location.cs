@@ -1,0 +1,77 @@
+using System;
+using System.Linq;
+
+namespace GPS
+{
+    public class Location
+    {
+        public double Latitude { get; set; }
+        public double Longitude { get; set; }
+
+        public double Altitude { get; set; }
+
+        private double CalculateDistance(double x1, double y1, double x2, double y2)
+        {
+            double dx = x1 - x2;
+            double dy = y1 - y2;
+            return Math.Sqrt(dx*dx + dy*dy);
+        }
+
+        private double CalculateDistance(double x, double y)
+        {
+            return Math.Sqrt(x * x + y * y);
+        }
+
+        /// <summary>
+        /// Flat straight-line distance in degrees. Altitude is ignored.
+        /// </summary>
+        public double GetDistance(Location location)
+        {
+            return
+                CalculateDistance(Longitude, Latitude, location.Longitude, location.Latitude);
+        }
+
+        /// <summary>
+        /// Subtracts the argument from this, field by field. Neither input is changed.
+        /// </summary>
+        public Location Sustract(Location location)
+        {
+            Location temp= new Location();
+            temp.Longitude = Longitude-location.Longitude;
+            temp.Latitude = Latitude - location.Latitude;
+            temp.Altitude = Altitude - location.Altitude;
+            return temp;
+        }
+
+        /// <summary>
+        /// propose new Location between current location and given destination with passed distance
+        /// </summary>
+        /// <param name="distance">required distance from current position</param>
+        /// <param name="destination">destination location</param>
+        /// <returns>proposed location</returns>
+        public Location GetNewLocation(double distance, Location destination)
+        {
+            Location diff = destination.Sustract(this);
+            // Only longitude and latitude count toward this length. If destination has the same
+            // longitude and latitude as this one, it is zero and the divisions below give NaN or
+            // infinity.
+            double diffdistance = this.CalculateDistance(diff.Longitude, diff.Latitude);
+
+            // With a difference of 3 longitude and 4 latitude, this gives a step of 0.6 and 0.8. A
+            // distance of 10 then moves by 6 and 8. Altitude is divided by the same flat length.
+            Location currentto1m = new Location()
+                                       {
+                                           Longitude = diff.Longitude / diffdistance,
+                                           Latitude = diff.Latitude / diffdistance,
+                                           Altitude = diff.Altitude / diffdistance
+                                       };
+            return
+                new Location()
+                    {
+                        Longitude = Longitude + (currentto1m.Longitude) * distance,
+                        Latitude = Latitude + (currentto1m.Latitude) * distance,
+                        Altitude = Altitude + (currentto1m.Altitude) * distance
+                    };
+        }
+    }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.Windows.Controls;
+using GPS;
+using System.Windows;
+
+namespace NorleZo
+{
+    /// <summary>
+    /// Drives the page's script functions in the WebBrowser; every call is marshalled to the
+    /// browser's UI thread.
+    /// </summary>
+    public class GoogleEarth
+    {
+        private WebBrowser googleEarthBrowser;
+
+        public GoogleEarth(WebBrowser googleEarthBrowser)
+        {
+            this.googleEarthBrowser = googleEarthBrowser;
+        }
+
+        public void SetCoordinates(Coordinates coordinates)
+        {
+            JavascriptFunction("SetModelCoordinates", (Double)coordinates.Latitude, (Double)coordinates.Longitude);
+        }
+
+        internal void SetHeading(double heading)
+        {
+            JavascriptFunction("SetModelHeading", (Double)heading);
+        }
+
+        internal void SetCameraFollow(bool follow)
+        {
+            JavascriptFunction("SetCameraFollow", (bool)follow);
+        }
+
+        private void JavascriptFunction(String functionName, params Object[] args)
+        {
+            // Invoke blocks the caller, here the engine timer thread, until the script call
+            // returns.
+            googleEarthBrowser.Dispatcher.Invoke(new Action(() =>
+            {
+                googleEarthBrowser.InvokeScript(functionName, args);
+            }));
+        }
+
+        internal void SetModelScale(double modelScale)
+        {
+            googleEarthBrowser.Dispatcher.Invoke(new Action(() =>
+            {
+                googleEarthBrowser.InvokeScript("SetModelScale", (Double)modelScale);
+            }));
+        }
+
+    }
+}
