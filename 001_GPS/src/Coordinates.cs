@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace GPS
 {
-    public class Location
+    public class Coordinates
     {
         public double Latitude { get; set; }
         public double Longitude { get; set; }
@@ -25,7 +25,7 @@ namespace GPS
         /// <summary>
         /// Flat straight-line distance in degrees. Altitude is ignored.
         /// </summary>
-        public double GetDistance(Location location)
+        public double GetDistance(Coordinates location)
         {
             return
                 CalculateDistance(Longitude, Latitude, location.Longitude, location.Latitude);
@@ -34,9 +34,9 @@ namespace GPS
         /// <summary>
         /// Subtracts the argument from this, field by field. Neither input is changed.
         /// </summary>
-        public Location Sustract(Location location)
+        public Coordinates Sustract(Coordinates location)
         {
-            Location temp= new Location();
+            Coordinates temp= new Coordinates();
             temp.Longitude = Longitude-location.Longitude;
             temp.Latitude = Latitude - location.Latitude;
             temp.Altitude = Altitude - location.Altitude;
@@ -49,9 +49,9 @@ namespace GPS
         /// <param name="distance">required distance from current position</param>
         /// <param name="destination">destination location</param>
         /// <returns>proposed location</returns>
-        public Location GetNewLocation(double distance, Location destination)
+        public Coordinates GetNewLocation(double distance, Coordinates destination)
         {
-            Location diff = destination.Sustract(this);
+            Coordinates diff = destination.Sustract(this);
             // Only longitude and latitude count toward this length. If destination has the same
             // longitude and latitude as this one, it is zero and the divisions below give NaN or
             // infinity.
@@ -59,14 +59,14 @@ namespace GPS
 
             // With a difference of 3 longitude and 4 latitude, this gives a step of 0.6 and 0.8. A
             // distance of 10 then moves by 6 and 8. Altitude is divided by the same flat length.
-            Location currentto1m = new Location()
+            Coordinates currentto1m = new Coordinates()
                                        {
                                            Longitude = diff.Longitude / diffdistance,
                                            Latitude = diff.Latitude / diffdistance,
                                            Altitude = diff.Altitude / diffdistance
                                        };
             return
-                new Location()
+                new Coordinates()
                     {
                         Longitude = Longitude + (currentto1m.Longitude) * distance,
                         Latitude = Latitude + (currentto1m.Latitude) * distance,
