@@ -42,8 +42,8 @@ namespace NorleZo
                     throw new Exception("couldn't read file x");
                 }
             }
-            // Starts immediately, so the first tick moves from fix 0 to fix 1 at once.
-            timer = new Timer(OnTimerTick, null, 0, 10000);
+            // Starts after one period, so the first fix is replayed for 10 seconds like the others.
+            timer = new Timer(OnTimerTick, null, 10000, 10000);
         }
 
         private void OnTimerTick(object sender)
