@@ -131,8 +131,8 @@ namespace NorleZo
 
         private bool TryGPSData()
         {
-            // Polls BytesToRead 30 times without waiting, so a receiver that has not sent anything
-            // yet is missed.
+            // Polls BytesToRead 30 times, 100 ms apart, so a receiver that sends once a second is
+            // heard within the three seconds.
             for (Int32 testIndex = 0; testIndex < 30; testIndex++ )
             {
                 if (port.BytesToRead != 0)
@@ -164,6 +164,8 @@ namespace NorleZo
                         }
                     }
                 }
+
+                Thread.Sleep(100);
             }
 
             return false;

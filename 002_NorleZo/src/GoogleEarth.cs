@@ -16,6 +16,7 @@ namespace NorleZo
         public GoogleEarth(WebBrowser googleEarthBrowser)
         {
             this.googleEarthBrowser = googleEarthBrowser;
+            this.googleEarthBrowser.Navigate(new Uri(System.IO.Path.GetFullPath("GoogleEarth.html")));
         }
 
         public void SetCoordinates(Coordinates coordinates)
