@@ -84,9 +84,9 @@ namespace NorleZo
             }
             catch (Exception e)
             {
+                // Not rethrown: on a background thread that would end the process. The reader
+                // stops and GetCoordinates keeps returning the last fix.
                 MessageBox.Show(e.ToString());
-                // Rethrowing on a background thread ends the process after the message is shown.
-                throw;
             }
         }
 
@@ -123,6 +123,10 @@ namespace NorleZo
                 catch (System.IO.IOException e)
                 {
                 
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    // The port is open in another program, so the scan moves on.
                 }
                 
             }

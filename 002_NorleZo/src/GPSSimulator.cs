@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using GPS;
 
@@ -31,9 +32,9 @@ namespace NorleZo
             {
                 locations.Add(new Coordinates
                 {
-                    Longitude = double.Parse(el.GetAttribute("Longitude")),
-                    Latitude = double.Parse(el.GetAttribute("Latitude")),
-                    Altitude = double.Parse(el.GetAttribute("Altitude"))
+                    Longitude = double.Parse(el.GetAttribute("Longitude"), CultureInfo.InvariantCulture),
+                    Latitude = double.Parse(el.GetAttribute("Latitude"), CultureInfo.InvariantCulture),
+                    Altitude = double.Parse(el.GetAttribute("Altitude"), CultureInfo.InvariantCulture)
                 });
             }
 

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using System.Globalization;
 using System.IO;
 using System.Xml;
 
@@ -75,19 +76,18 @@ namespace NorleZo
 
             XmlElement rootNode = (XmlElement)document.SelectSingleNode(NorleZoOptionsNodeName);
 
-            // The number goes through ToString and double.Parse in the current culture, so a file
-            // written in another locale can fail to parse.
+            // The number is written and read in the invariant culture, so a file written in
+            // another locale reads the same.
             ModelScale = ReadXmlValue(rootNode, ModelScaleNodeName, 1.0);
-            // A missing MotionMode element falls back to GPS, unlike the Simulator default of a
-            // new object.
-            String r = ReadXmlValue(rootNode, MotionModeNodeName, MotionMode.GPS.ToString());
+            // A missing MotionMode element falls back to Simulator, the default of a new object.
+            String r = ReadXmlValue(rootNode, MotionModeNodeName, MotionMode.Simulator.ToString());
             MotionMode = (MotionMode)Enum.Parse(typeof(MotionMode), r);
         }
 
         private double ReadXmlValue(XmlNode node, string xpath, double defaultValue)
         {
-            string res = ReadXmlValue(node, xpath, defaultValue.ToString());
-            double resultDouble = double.Parse(res);
+            string res = ReadXmlValue(node, xpath, defaultValue.ToString(CultureInfo.InvariantCulture));
+            double resultDouble = double.Parse(res, CultureInfo.InvariantCulture);
 
             return resultDouble;
         }
@@ -123,7 +123,7 @@ namespace NorleZo
             document.AppendChild(rootNode);
 
             XmlElement child = document.CreateElement(ModelScaleNodeName);
-            child.InnerText = ModelScale.ToString();
+            child.InnerText = ModelScale.ToString(CultureInfo.InvariantCulture);
             rootNode.AppendChild(child);
 
             XmlElement motionModeChild = document.CreateElement(MotionModeNodeName );

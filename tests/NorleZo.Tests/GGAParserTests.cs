@@ -20,5 +20,15 @@ namespace NorleZo.Tests
             Assert.Equal(latitude, c.Latitude, 4);
             Assert.Equal(longitude, c.Longitude, 4);
         }
+
+        [Fact]
+        public void GetCoordinatesReadsPointDecimalsUnderACommaDecimalCulture()
+        {
+            Coordinates c = null;
+            CommaDecimals.Run(() => c = new GGAParser().GetCoordinates("$GPGGA,123519,4807.038,N,01131.000,E,1,08,0.9,545.4,M,46.9,M,,*47"));
+
+            Assert.Equal(48.1173, c.Latitude, 4);
+            Assert.Equal(11.516667, c.Longitude, 4);
+        }
     }
 }

@@ -46,6 +46,16 @@ namespace NorleZo.Tests
         }
 
         [Fact]
+        public void SimulatorReadsPointDecimalsUnderACommaDecimalCulture()
+        {
+            Coordinates c = null;
+            CommaDecimals.Run(() => c = new GPSSimulator(Shipped("Locations.xml")).GetCoordinates());
+
+            Assert.True(c.Latitude > 46 && c.Latitude < 46.1, "latitude " + c.Latitude);
+            Assert.True(c.Longitude > 14.4 && c.Longitude < 14.6, "longitude " + c.Longitude);
+        }
+
+        [Fact]
         public void NmeaReplayStartsOnTheFirstGGAFix()
         {
             GPSSimulatorNmea replay = new GPSSimulatorNmea(Shipped("Sample.nmea"));

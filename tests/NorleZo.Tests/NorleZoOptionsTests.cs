@@ -29,5 +29,25 @@ namespace NorleZo.Tests
                 Directory.Delete(folder, true);
             }
         }
+
+        [Fact]
+        public void ModelScaleSavedUnderACommaDecimalCultureLoadsElsewhere()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            string path = Path.Combine(folder, "NorlezoOptions.xml");
+            try
+            {
+                CommaDecimals.Run(() => new NorleZoOptions { ModelScale = 2.5 }.Save(path));
+
+                NorleZoOptions loaded = new NorleZoOptions();
+                loaded.Load(path);
+
+                Assert.Equal(2.5, loaded.ModelScale);
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GPS;
 
 namespace GPSView
@@ -31,10 +32,10 @@ namespace GPSView
                     String latitudeMinuteMinute = latitudeDegreeMinuteMinute.Substring(latitudeDegreeMinuteMinute.IndexOf('.') - 2);
                     String latitudeDegree = latitudeDegreeMinuteMinute.Substring(0, latitudeDegreeMinuteMinute.Length - latitudeMinuteMinute.Length);
 
-                    // Double.Parse uses the current culture, so a comma-decimal locale misreads
-                    // these values.
-                    Double latitudeMinutes = Double.Parse(latitudeMinuteMinute);
-                    Double latitudeDegrees = Double.Parse(latitudeDegree);
+                    // NMEA always writes a decimal point, so the values are read in the invariant
+                    // culture.
+                    Double latitudeMinutes = Double.Parse(latitudeMinuteMinute, CultureInfo.InvariantCulture);
+                    Double latitudeDegrees = Double.Parse(latitudeDegree, CultureInfo.InvariantCulture);
 
                     Double latitudeFractionOfDegrees = latitudeMinutes / 60;
 
@@ -50,8 +51,8 @@ namespace GPSView
                     String longitudeMinuteMinute = longitudeDegreeMinuteMinute.Substring(longitudeDegreeMinuteMinute.IndexOf('.') - 2);
                     String longitudeDegree = longitudeDegreeMinuteMinute.Substring(0, longitudeDegreeMinuteMinute.Length - longitudeMinuteMinute.Length);
 
-                    Double longitudeMinutes = Double.Parse(longitudeMinuteMinute);
-                    Double longitudeDegrees = Double.Parse(longitudeDegree);
+                    Double longitudeMinutes = Double.Parse(longitudeMinuteMinute, CultureInfo.InvariantCulture);
+                    Double longitudeDegrees = Double.Parse(longitudeDegree, CultureInfo.InvariantCulture);
 
                     Double longitudeFractionOfDegrees = longitudeMinutes / 60;
 
