@@ -34,7 +34,7 @@ namespace GPS
         /// <summary>
         /// Subtracts the argument from this, field by field. Neither input is changed.
         /// </summary>
-        public Coordinates Sustract(Coordinates location)
+        public Coordinates Subtract(Coordinates location)
         {
             Coordinates temp= new Coordinates();
             temp.Longitude = Longitude-location.Longitude;
@@ -51,7 +51,7 @@ namespace GPS
         /// <returns>proposed location</returns>
         public Coordinates GetNewLocation(double distance, Coordinates destination)
         {
-            Coordinates diff = destination.Sustract(this);
+            Coordinates diff = destination.Subtract(this);
             // Only longitude and latitude count toward this length. If destination has the same
             // longitude and latitude as this one, it is zero and the divisions below give NaN or
             // infinity.
