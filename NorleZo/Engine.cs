@@ -40,8 +40,6 @@ namespace NorleZo
             {
                 try
                 {
-                    double heading = 0;
-
                     // Copied once so a provider swapped by Start or Dispose cannot turn null
                     // mid-tick.
                     IGPSProvider provider = gpsProvider;
@@ -74,9 +72,7 @@ namespace NorleZo
                         // Initial great-circle bearing from the previous to the current point, in
                         // degrees from -180 to 180, 0 being north. Example: due east along the
                         // equator gives y = 1, x = 0, so 90.
-                        double brng = System.Math.Atan2(y, x) * 180.0 / Math.PI;
-
-                        heading = brng;
+                        double heading = System.Math.Atan2(y, x) * 180.0 / Math.PI;
 
                         // The heading is sent before the position. The first fix after start is
                         // measured from the initial 0,0 point.

@@ -120,7 +120,7 @@ namespace NorleZo
                         port.Close();
                     }
                 }
-                catch (System.IO.IOException e)
+                catch (System.IO.IOException)
                 {
                 
                 }

@@ -21,17 +21,17 @@ namespace NorleZo
 
         public void SetCoordinates(Coordinates coordinates)
         {
-            JavascriptFunction("SetModelCoordinates", (Double)coordinates.Latitude, (Double)coordinates.Longitude);
+            JavascriptFunction("SetModelCoordinates", coordinates.Latitude, coordinates.Longitude);
         }
 
         internal void SetHeading(double heading)
         {
-            JavascriptFunction("SetModelHeading", (Double)heading);
+            JavascriptFunction("SetModelHeading", heading);
         }
 
         internal void SetCameraFollow(bool follow)
         {
-            JavascriptFunction("SetCameraFollow", (bool)follow);
+            JavascriptFunction("SetCameraFollow", follow);
         }
 
         private void JavascriptFunction(String functionName, params Object[] args)
@@ -48,7 +48,7 @@ namespace NorleZo
         {
             googleEarthBrowser.Dispatcher.Invoke(new Action(() =>
             {
-                googleEarthBrowser.InvokeScript("SetModelScale", (Double)modelScale);
+                googleEarthBrowser.InvokeScript("SetModelScale", modelScale);
             }));
         }
 

@@ -87,9 +87,7 @@ namespace NorleZo
         private double ReadXmlValue(XmlNode node, string xpath, double defaultValue)
         {
             string res = ReadXmlValue(node, xpath, defaultValue.ToString(CultureInfo.InvariantCulture));
-            double resultDouble = double.Parse(res, CultureInfo.InvariantCulture);
-
-            return resultDouble;
+            return double.Parse(res, CultureInfo.InvariantCulture);
         }
 
         private string ReadXmlValue(XmlNode node, string xpath, string defaultValue)
