@@ -59,7 +59,7 @@ namespace GPS
 
             // With a difference of 3 longitude and 4 latitude, this gives a step of 0.6 and 0.8. A
             // distance of 10 then moves by 6 and 8. Altitude is divided by the same flat length.
-            Coordinates currentto1m = new Coordinates()
+            Coordinates unitStep = new Coordinates()
                                        {
                                            Longitude = diff.Longitude / diffdistance,
                                            Latitude = diff.Latitude / diffdistance,
@@ -68,9 +68,9 @@ namespace GPS
             return
                 new Coordinates()
                     {
-                        Longitude = Longitude + (currentto1m.Longitude) * distance,
-                        Latitude = Latitude + (currentto1m.Latitude) * distance,
-                        Altitude = Altitude + (currentto1m.Altitude) * distance
+                        Longitude = Longitude + (unitStep.Longitude) * distance,
+                        Latitude = Latitude + (unitStep.Latitude) * distance,
+                        Altitude = Altitude + (unitStep.Altitude) * distance
                     };
         }
     }

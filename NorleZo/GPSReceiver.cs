@@ -145,12 +145,12 @@ namespace NorleZo
 
                     Int32 readLength = port.Read(charArray, 0, 256);
 
-                    String a = new string(charArray);
-                    a = a.Substring(0, readLength);
+                    String data = new string(charArray);
+                    data = data.Substring(0, readLength);
 
-                    MessageBox.Show("String Read: " + a);
+                    MessageBox.Show("String Read: " + data);
 
-                    String[] dataTest = a.Split( new Char[]{'\n'}, StringSplitOptions.RemoveEmptyEntries);
+                    String[] dataTest = data.Split( new Char[]{'\n'}, StringSplitOptions.RemoveEmptyEntries);
                     {
                         // Skips the first and last pieces because a raw read can start and end
                         // mid-sentence.

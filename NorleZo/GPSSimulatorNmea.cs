@@ -72,13 +72,13 @@ namespace NorleZo
 
         public virtual Coordinates GetCoordinates()
         {
-            Coordinates g;
+            Coordinates coordinates;
             lock (coordinatesListIndexLock)
             {
-                g = coordinatesList[coordinatesListIndex];
+                coordinates = coordinatesList[coordinatesListIndex];
             }
 
-            return g;
+            return coordinates;
         }
     }
 }

@@ -59,7 +59,7 @@ namespace NorleZo
             // constructor.
             propertiesControl = new PropertiesControl(norleZoOptions);
             propertiesControl.InitializeComponent();
-            propertiesControl.RootGrid = this;
+            propertiesControl.RootWindow = this;
             propertiesControl.Visibility = Visibility.Hidden;
             mainWindowGrid.Children.Add(propertiesControl);
         }
@@ -87,7 +87,7 @@ namespace NorleZo
             engine.SetCameraFollow(cameraFollow);
         }
 
-        private void button1_Click(object sender, RoutedEventArgs e)
+        private void optionsButton_Click(object sender, RoutedEventArgs e)
         {
             SetOptionsView();
         }

@@ -80,8 +80,8 @@ namespace NorleZo
             // another locale reads the same.
             ModelScale = ReadXmlValue(rootNode, ModelScaleNodeName, 1.0);
             // A missing MotionMode element falls back to Simulator, the default of a new object.
-            String r = ReadXmlValue(rootNode, MotionModeNodeName, MotionMode.Simulator.ToString());
-            MotionMode = (MotionMode)Enum.Parse(typeof(MotionMode), r);
+            String motionModeText = ReadXmlValue(rootNode, MotionModeNodeName, MotionMode.Simulator.ToString());
+            MotionMode = (MotionMode)Enum.Parse(typeof(MotionMode), motionModeText);
         }
 
         private double ReadXmlValue(XmlNode node, string xpath, double defaultValue)

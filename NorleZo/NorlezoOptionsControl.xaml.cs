@@ -29,12 +29,12 @@ namespace NorleZo
             modelScaleTextBox.Text = this.norleZoOptions.ModelScale.ToString();
         }
 
-        private void button1_Click(object sender, RoutedEventArgs e)
+        private void mapButton_Click(object sender, RoutedEventArgs e)
         {
-            RootGrid.SetMapView();
+            RootWindow.SetMapView();
         }
 
-        public MainWindow RootGrid
+        public MainWindow RootWindow
         {
             get;
             set;

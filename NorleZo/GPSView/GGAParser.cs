@@ -39,10 +39,10 @@ namespace GPSView
 
                     Double latitudeFractionOfDegrees = latitudeMinutes / 60;
 
-                    Double latitude1 = latitudeDegrees + latitudeFractionOfDegrees;
+                    Double absoluteLatitude = latitudeDegrees + latitudeFractionOfDegrees;
 
                     // Anything other than "N" is taken as south.
-                    latitude = parts[3] == "N" ? latitude1 : -latitude1;
+                    latitude = parts[3] == "N" ? absoluteLatitude : -absoluteLatitude;
                 }
                 Double longitude = 0;
                 {
@@ -56,10 +56,10 @@ namespace GPSView
 
                     Double longitudeFractionOfDegrees = longitudeMinutes / 60;
 
-                    Double longitude1 = longitudeDegrees + longitudeFractionOfDegrees;
+                    Double absoluteLongitude = longitudeDegrees + longitudeFractionOfDegrees;
 
                     // Anything other than "E" is taken as west.
-                    longitude = parts[5] == "E" ? longitude1 : -longitude1;
+                    longitude = parts[5] == "E" ? absoluteLongitude : -absoluteLongitude;
                 }
                 c.Latitude = latitude;
                 c.Longitude = longitude;
