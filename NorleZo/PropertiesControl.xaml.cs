@@ -5,7 +5,7 @@ using System.Windows.Controls;
 namespace NorleZo
 {
     /// <summary>
-    /// Interaction logic for NorlezoOptionsControl.xaml
+    /// Interaction logic for PropertiesControl.xaml
     /// </summary>
     public partial class PropertiesControl : UserControl
     {
@@ -53,7 +53,6 @@ namespace NorleZo
         }
 
         private void ChangeModelScale(Double scaleMultiplier)
-
         {
             String text = this.modelScaleTextBox.Text;
             Double modelScale;
