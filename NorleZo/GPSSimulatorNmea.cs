@@ -46,7 +46,7 @@ namespace NorleZo
             timer = new Timer(OnTimerTick, null, 10000, 10000);
         }
 
-        private void OnTimerTick(object sender)
+        private void OnTimerTick(object state)
         {
             // A zero timeout skips a tick rather than queuing behind one still running.
             if (mutex.WaitOne(0))
